@@ -13,6 +13,7 @@ namespace Recruitment.Models {
 				new Company{ isHomeCompany = false, Name= "Walmart Inc", Phone="5045550101", Persons = new List<Person>(), AddressInfo = new AddressInfo { Address="115 King St East", Address1="", City = "Toronto", Country="Canada", Postalcode = "P1D1C1", State="Alberta" }}, 
 				new Company{ isHomeCompany = false, Name= "Home Depot Inc", Phone="4165550102", Persons = new List<Person>(), AddressInfo = new AddressInfo { Address="226 Sheppard Ave West", Address1="", City = "Toronto", Country="Canada", Postalcode = "A1B1C3", State="Ontario" }}, 
 				new Company{ isHomeCompany = false, Name= "Parker Furnitures", Phone="4165550103", Persons = new List<Person>(), AddressInfo = new AddressInfo { Address="999 Duffern St", Address1="Unit 111", City = "Toronto", Country="Canada", Postalcode = "A1B2C1", State="Ontario" }}, 
+				new Company{ isHomeCompany = false, Name= "Canadian Tire Inc", Phone="4165550103", Persons = new List<Person>(), AddressInfo = new AddressInfo { Address="999 Duffern St", Address1="Unit 111", City = "Toronto", Country="Canada", Postalcode = "A1B2C1", State="Ontario" }}, 
 				new Company{ isHomeCompany = false, Name= "Johnson and Johnson", Phone="6475550104", Persons = new List<Person>(), AddressInfo = new AddressInfo { Address="321 Queen St West", Address1="", City = "Toronto", Country="Canada", Postalcode = "A2B1C1", State="Ontario" }}
 			};
 

@@ -144,7 +144,7 @@ namespace ZenreTec.Controllers
         {
             if (ModelState.IsValid)
             {
-                db.Entry(company).State = System.Data.EntityState.Modified;
+                db.Entry(company).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
                 return RedirectToAction("Details", "Company", new { id = company.CompanyId });
             }

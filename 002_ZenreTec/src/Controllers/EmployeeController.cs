@@ -142,7 +142,7 @@ namespace ZenreTec.Controllers
             {
                 // Marking the posted object Modified makes SaveChanges write every mapped column
                 // from the form, including fields the form did not post.
-                db.Entry(employee).State = System.Data.EntityState.Modified;
+                db.Entry(employee).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
                 return RedirectToAction("Index");
             }
