@@ -40,6 +40,7 @@ namespace ZenreTec.Tests
                 try { if (new Browser(this).Get("/Home/AboutUs").Status == HttpStatusCode.OK) return; }
                 catch (AggregateException) { }
             }
+            Dispose();
             throw new TimeoutException("The site did not start.");
         }
 
