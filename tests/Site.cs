@@ -167,7 +167,4 @@ namespace ZenreTec.Tests
             Site.Dispose();
         }
     }
-
-    [CollectionDefinition("site")]
-    public class SiteCollection : ICollectionFixture<SeededSite> { }
 }

@@ -7,11 +7,15 @@ using Xunit;
 
 namespace ZenreTec.Tests
 {
-    [Collection("site")]
-    public class StartTests
+    /// <summary>
+    /// The jobs of the site, each through the running site over HTTP.
+    /// </summary>
+    public class SiteTests : IClassFixture<SeededSite>
     {
         readonly Site site;
-        public StartTests(SeededSite seeded) { site = seeded.Site; }
+        public SiteTests(SeededSite seeded) { site = seeded.Site; }
+
+        // Start, and the seed of the first start
 
         [Fact]
         public void AboutUsAnswersThroughTheLayoutAndHomeAsksForSignIn()
@@ -32,28 +36,8 @@ namespace ZenreTec.Tests
             Assert.Equal(7, site.Query("SELECT COUNT(*) FROM Appointments a JOIN Companies c ON c.CompanyId = a.CompanyId JOIN Employees e ON e.EmployeeId = a.EmployeeId"));
             Assert.Equal(9, site.Query("SELECT COUNT(*) FROM AppointmentLines"));
         }
-    }
 
-    public class RestartTests
-    {
-        [Fact]
-        public void SecondStartKeepsTheRows()
-        {
-            string folder;
-            using (var first = new Site())
-                folder = first.Folder;
-            string database = Path.Combine(folder, "App_Data/ZenreTec.sqlite");
-            Site.Query(database, "INSERT INTO Companies (Name) VALUES ('Kept')");
-            using (var second = new Site(folder))
-                Assert.Equal(7, second.Query("SELECT COUNT(*) FROM Companies"));
-        }
-    }
-
-    [Collection("site")]
-    public class AccountTests
-    {
-        readonly Site site;
-        public AccountTests(SeededSite seeded) { site = seeded.Site; }
+        // Account
 
         [Fact]
         public void SignInReachesHomeAndSignOutEndsTheSession()
@@ -92,13 +76,8 @@ namespace ZenreTec.Tests
             Assert.Contains("must be at least 6", visitor.Post("/Account/Register", "registerModel.UserName", "bart", "registerModel.Email", "b@example.com",
                 "registerModel.Password", "short", "registerModel.ConfirmPassword", "short", "Role", "employees").Body);
         }
-    }
 
-    [Collection("site")]
-    public class CompanyTests
-    {
-        readonly Site site;
-        public CompanyTests(SeededSite seeded) { site = seeded.Site; }
+        // Companies
 
         [Fact]
         public void IndexAndDetailsShowTheCompaniesOfTheUsersRole()
@@ -129,13 +108,8 @@ namespace ZenreTec.Tests
             Assert.DoesNotContain("Acme", admin.Get("/Company").Body);
             Assert.Equal(0, site.Query("SELECT COUNT(*) FROM Companies WHERE Name = 'Taken'"));
         }
-    }
 
-    [Collection("site")]
-    public class EmployeeTests
-    {
-        readonly Site site;
-        public EmployeeTests(SeededSite seeded) { site = seeded.Site; }
+        // Employees
 
         [Fact]
         public void IndexShowsTheEmployeesOfTheUsersRole()
@@ -163,13 +137,8 @@ namespace ZenreTec.Tests
             admin.Post("/Employee/Delete/" + id);
             Assert.DoesNotContain("<td>Ned</td>", admin.Get("/Employee").Body);
         }
-    }
 
-    [Collection("site")]
-    public class HomeTests
-    {
-        readonly Site site;
-        public HomeTests(SeededSite seeded) { site = seeded.Site; }
+        // Home: the calendar feed and appointment details
 
         [Fact]
         public void FeedHoldsTheAppointmentsOfTheUsersRole()
@@ -190,13 +159,8 @@ namespace ZenreTec.Tests
             Assert.Contains("<h2>Remove the problem</h2>", details.Body);
             Assert.Equal(3, details.Count("job detail"));
         }
-    }
 
-    [Collection("site")]
-    public class ContactTests
-    {
-        readonly Site site;
-        public ContactTests(SeededSite seeded) { site = seeded.Site; }
+        // Contacts
 
         [Fact]
         public void AdministratorKeepsTheContactsOfACompany()
@@ -215,6 +179,21 @@ namespace ZenreTec.Tests
             Assert.Contains("Owner", admin.Get("/Contact/Details/" + id).Body);
             Assert.Equal("/Contact?companyId=2", admin.Post("/Contact/Delete/" + id).Location);
             Assert.Equal(12, site.Query("SELECT COUNT(*) FROM Contacts"));
+        }
+    }
+
+    public class RestartTests
+    {
+        [Fact]
+        public void SecondStartKeepsTheRows()
+        {
+            string folder;
+            using (var first = new Site())
+                folder = first.Folder;
+            string database = Path.Combine(folder, "App_Data/ZenreTec.sqlite");
+            Site.Query(database, "INSERT INTO Companies (Name) VALUES ('Kept')");
+            using (var second = new Site(folder))
+                Assert.Equal(7, second.Query("SELECT COUNT(*) FROM Companies"));
         }
     }
 
