@@ -104,8 +104,10 @@ namespace ZenreTec.Tests
             string id = site.Query("SELECT CompanyId FROM Companies WHERE Name = 'Acme'").ToString();
             admin.Post("/Company/Edit/" + id, "Company.CompanyId", id, "Company.Username", "acme", "Company.Name", "Acme", "Company.Phone", "4165550199", "Company.AddressInfo.City", "Toronto");
             Assert.Contains("4165550199", admin.Get("/Company/Details/" + id).Body);
+            admin.Post("/Contact/Create", "Contact.CompanyId", id, "Contact.FName", "Wile");
             Assert.Equal("/Company", admin.Post("/Company/Delete/" + id).Location);
             Assert.DoesNotContain("Acme", admin.Get("/Company").Body);
+            Assert.Equal(0, site.Query("SELECT COUNT(*) FROM Contacts WHERE FName = 'Wile'"));
             Assert.Equal(0, site.Query("SELECT COUNT(*) FROM Companies WHERE Name = 'Taken'"));
         }
 

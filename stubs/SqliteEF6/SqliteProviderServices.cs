@@ -9,6 +9,7 @@ using System.Data.Entity.Core.Common;
 using System.Data.Entity.Core.Common.CommandTrees;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Infrastructure.DependencyResolution;
+using System.Data.Entity.Infrastructure.Interception;
 using System.Data.Entity.Migrations.Sql;
 using System.IO;
 using Mono.Data.Sqlite;
@@ -24,6 +25,7 @@ namespace SqliteEF6
         SqliteProviderServices()
         {
             AddDependencyResolver(new SingletonDependencyResolver<Func<MigrationSqlGenerator>>(() => new SqliteMigrationSqlGenerator(), "Mono.Data.Sqlite"));
+            DbInterception.Add(new ForeignKeys());
         }
 
         protected override string GetDbProviderManifestToken(DbConnection connection)
@@ -39,8 +41,8 @@ namespace SqliteEF6
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
         {
             DbCommand generated = generator.CreateCommandDefinition(providerManifest, commandTree).CreateCommand();
-            // Foreign keys are off on each new SQLite connection until this pragma turns them on.
-            var command = new SqliteCommand("PRAGMA foreign_keys = ON; " + generated.CommandText.Replace("last_rows_affected()", "changes()"));
+            // last_rows_affected() is a function of System.Data.SQLite's own; SQLite's changes() is the same.
+            var command = new SqliteCommand(generated.CommandText.Replace("last_rows_affected()", "changes()"));
             foreach (DbParameter parameter in generated.Parameters)
                 command.Parameters.Add(new SqliteParameter(parameter.ParameterName, parameter.DbType) { Direction = parameter.Direction, IsNullable = parameter.IsNullable, Value = parameter.Value });
             return CreateCommandDefinition(new Command(command));
@@ -49,7 +51,7 @@ namespace SqliteEF6
         /// <summary>
         /// The database file named by the connection's Data Source, with |DataDirectory| resolved.
         /// </summary>
-        public static string DatabaseFile(DbConnection connection)
+        static string DatabaseFile(DbConnection connection)
         {
             const string macro = "|DataDirectory|";
             var source = (string)new DbConnectionStringBuilder { ConnectionString = connection.ConnectionString }["Data Source"];
@@ -106,5 +108,42 @@ namespace SqliteEF6
         public override object ExecuteScalar() => command.ExecuteScalar();
         public override void Prepare() => command.Prepare();
         protected override void Dispose(bool disposing) { command.Dispose(); base.Dispose(disposing); }
+    }
+
+    /// <summary>
+    /// SQLite leaves foreign keys off on each connection it opens, and cannot turn them on inside a
+    /// transaction, so they are turned on as Entity Framework opens a connection.
+    /// </summary>
+    sealed class ForeignKeys : IDbConnectionInterceptor
+    {
+        public void Opened(DbConnection connection, DbConnectionInterceptionContext interceptionContext)
+        {
+            if (connection is SqliteConnection && connection.State == ConnectionState.Open)
+                new SqliteCommand("PRAGMA foreign_keys = ON", (SqliteConnection)connection).ExecuteNonQuery();
+        }
+
+        public void BeganTransaction(DbConnection connection, BeginTransactionInterceptionContext interceptionContext) { }
+        public void BeginningTransaction(DbConnection connection, BeginTransactionInterceptionContext interceptionContext) { }
+        public void Closed(DbConnection connection, DbConnectionInterceptionContext interceptionContext) { }
+        public void Closing(DbConnection connection, DbConnectionInterceptionContext interceptionContext) { }
+        public void ConnectionStringGetting(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void ConnectionStringGot(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void ConnectionStringSet(DbConnection connection, DbConnectionPropertyInterceptionContext<string> interceptionContext) { }
+        public void ConnectionStringSetting(DbConnection connection, DbConnectionPropertyInterceptionContext<string> interceptionContext) { }
+        public void ConnectionTimeoutGetting(DbConnection connection, DbConnectionInterceptionContext<int> interceptionContext) { }
+        public void ConnectionTimeoutGot(DbConnection connection, DbConnectionInterceptionContext<int> interceptionContext) { }
+        public void DatabaseGetting(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void DatabaseGot(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void DataSourceGetting(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void DataSourceGot(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void Disposed(DbConnection connection, DbConnectionInterceptionContext interceptionContext) { }
+        public void Disposing(DbConnection connection, DbConnectionInterceptionContext interceptionContext) { }
+        public void EnlistedTransaction(DbConnection connection, EnlistTransactionInterceptionContext interceptionContext) { }
+        public void EnlistingTransaction(DbConnection connection, EnlistTransactionInterceptionContext interceptionContext) { }
+        public void Opening(DbConnection connection, DbConnectionInterceptionContext interceptionContext) { }
+        public void ServerVersionGetting(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void ServerVersionGot(DbConnection connection, DbConnectionInterceptionContext<string> interceptionContext) { }
+        public void StateGetting(DbConnection connection, DbConnectionInterceptionContext<ConnectionState> interceptionContext) { }
+        public void StateGot(DbConnection connection, DbConnectionInterceptionContext<ConnectionState> interceptionContext) { }
     }
 }
