@@ -84,7 +84,7 @@ namespace ZenreTec.Tests
 
         public void Dispose()
         {
-            Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+            Process.Start("bash", "-c 'kill -TERM " + process.Id + "'").WaitForExit();
             process.WaitForExit();
         }
     }
@@ -165,6 +165,7 @@ namespace ZenreTec.Tests
         public void Dispose()
         {
             Site.Dispose();
+            Directory.Delete(Site.Folder, true);
         }
     }
 }

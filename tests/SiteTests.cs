@@ -1,6 +1,6 @@
 using System.Diagnostics;
-using System.Linq;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -196,6 +196,7 @@ namespace ZenreTec.Tests
             Site.Query(database, "INSERT INTO Companies (Name) VALUES ('Kept')");
             using (var second = new Site(folder))
                 Assert.Equal(7, second.Query("SELECT COUNT(*) FROM Companies"));
+            Directory.Delete(folder, true);
         }
     }
 
@@ -223,6 +224,7 @@ namespace ZenreTec.Tests
             Assert.Equal(12, Site.Query(database, "SELECT COUNT(*) FROM Contacts"));
             Assert.Equal(5, Site.Query(database, "SELECT COUNT(*) FROM Employees"));
             Assert.Equal(7, Site.Query(database, "SELECT COUNT(*) FROM Appointments"));
+            Directory.Delete(folder, true);
         }
 
         [Fact]
@@ -241,6 +243,7 @@ namespace ZenreTec.Tests
             Assert.Equal(6, Site.Query(database, "SELECT COUNT(*) FROM Companies"));
             Assert.Equal(5, Site.Query(database, "SELECT COUNT(*) FROM People"));
             Assert.Equal(1, Site.Query(database, "SELECT COUNT(*) FROM Companies WHERE isHomeCompany"));
+            Directory.Delete(folder, true);
         }
     }
 }
