@@ -27,7 +27,10 @@ namespace ZenreTec
 
             // Creates and seeds the database now, and drops and reseeds it whenever the model changes.
             Database.SetInitializer(new ZenreTec.Models.SampleData.SampleData());
-            new ZenreTec.Models.MyDBContext().Database.Initialize(false);
+            using (var db = new ZenreTec.Models.MyDBContext())
+            {
+                db.Database.Initialize(false);
+            }
 
             // The membership and role providers do not create their tables, and the controllers
             // check these three roles.
