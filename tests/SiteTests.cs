@@ -99,6 +99,7 @@ namespace ZenreTec.Tests
         {
             var admin = Browser.SignedIn(site, "admin");
             Assert.Contains("The Name field is required.", admin.Post("/Company/Create", "Company.Username", "acme", "Company.Name", "").Body);
+            Assert.Contains("The Name field is required.", admin.Post("/Company/Create", "Company.Username", "", "Company.Name", "").Body);
             Assert.Equal(HttpStatusCode.OK, admin.Post("/Company/Create", "Company.Username", "walmart", "Company.Name", "Taken").Status);
             Assert.Equal("/Account/Register?username=acme", admin.Post("/Company/Create", "Company.Username", "acme", "Company.Name", "Acme", "Company.AddressInfo.City", "Toronto").Location);
             string id = site.Query("SELECT CompanyId FROM Companies WHERE Name = 'Acme'").ToString();
@@ -145,7 +146,9 @@ namespace ZenreTec.Tests
         [Fact]
         public void FeedHoldsTheAppointmentsOfTheUsersRole()
         {
-            Assert.Equal(7, Browser.SignedIn(site, "admin").Get("/Home/GetEventsJsonResult").Count("\"startDateString\""));
+            var admin = Browser.SignedIn(site, "admin").Get("/Home/GetEventsJsonResult");
+            Assert.Equal(7, admin.Count("\"startDateString\""));
+            Assert.Contains("\"startDateString\":\"2012-07-01T00:00:00\"", admin.Body);
             var homer = Browser.SignedIn(site, "homer").Get("/Home/GetEventsJsonResult");
             Assert.Equal(2, homer.Count("\"title\":\"Homer at "));
             Assert.Equal(2, homer.Count("\"startDateString\""));
@@ -215,9 +218,10 @@ namespace ZenreTec.Tests
         }
 
         [Fact]
-        public void MigrateCreatesTheSchemaAndRunsTheSeed()
+        public void MigrateCreatesTheSchemaAndRunsTheSeedWithoutDuplicates()
         {
             string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "zenretec-" + System.Guid.NewGuid())).FullName;
+            Run("bash", Path.Combine(Site.Root, "002_ZenreTec/migrate"), "DATA_DIR", folder);
             Run("bash", Path.Combine(Site.Root, "002_ZenreTec/migrate"), "DATA_DIR", folder);
             string database = Path.Combine(folder, "ZenreTec.sqlite");
             Assert.Equal(6, Site.Query(database, "SELECT COUNT(*) FROM Companies"));
@@ -243,6 +247,7 @@ namespace ZenreTec.Tests
             Assert.Equal(6, Site.Query(database, "SELECT COUNT(*) FROM Companies"));
             Assert.Equal(5, Site.Query(database, "SELECT COUNT(*) FROM People"));
             Assert.Equal(1, Site.Query(database, "SELECT COUNT(*) FROM Companies WHERE isHomeCompany"));
+            Assert.Equal(7, Site.Query(database, "SELECT COUNT(*) FROM Jobs WHERE DateOfJob > date('now')"));
             Directory.Delete(folder, true);
         }
     }

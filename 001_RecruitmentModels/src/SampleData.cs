@@ -30,13 +30,13 @@ namespace Recruitment.Models {
 			// Employees are looked up by first name with Single, so each FName among the persons
 			// must be unique; adding a second "Homer" would make these lookups throw.
 			List<Job> jobs = new List<Job>{
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Bake the cake", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "Homer"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Remove the problem", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "March"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Make the Shake", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "Lisa"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Do the dance", Client = companies.Single(c => c.Name == "Parker Furnitures"), Employee = persons.Single(e => e.FName == "Maggie"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Fix the device", Client = companies.Single(c => c.Name == "Johnson and Johnson"), Employee = persons.Single(e => e.FName == "Bart"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Fire the guy", Client = companies.Single(c => c.Name == "Walmart Inc"), Employee = persons.Single(e => e.FName == "Homer"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
-				new Job{ DateOfJob = new DateTime().AddDays(5), Description="Resolve the issue", Client = companies.Single(c => c.Name == "Home Depot Inc"), Employee = persons.Single(e => e.FName == "Bart"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Bake the cake", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "Homer"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Remove the problem", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "March"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Make the Shake", Client = companies.Single(c => c.Name == "Canadian Tire Inc"), Employee = persons.Single(e => e.FName == "Lisa"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Do the dance", Client = companies.Single(c => c.Name == "Parker Furnitures"), Employee = persons.Single(e => e.FName == "Maggie"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Fix the device", Client = companies.Single(c => c.Name == "Johnson and Johnson"), Employee = persons.Single(e => e.FName == "Bart"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Fire the guy", Client = companies.Single(c => c.Name == "Walmart Inc"), Employee = persons.Single(e => e.FName == "Homer"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
+				new Job{ DateOfJob = DateTime.Today.AddDays(5), Description="Resolve the issue", Client = companies.Single(c => c.Name == "Home Depot Inc"), Employee = persons.Single(e => e.FName == "Bart"), JobDetails = new List<JobDetail>(), NoOfHoursWorked = 5},
 			};
 
 			// Only jobs are added, and Entity Framework adds the whole graph reachable from each

@@ -106,7 +106,7 @@ namespace ZenreTec.Controllers
         {
             //going to create a user for the company
             //1. make sure he doesn't already exist
-            MembershipUserCollection usersForUsername = Membership.FindUsersByName(company.Username.ToLower());
+            MembershipUserCollection usersForUsername = company.Username == null ? new MembershipUserCollection() : Membership.FindUsersByName(company.Username.ToLower());
 
             if (!(usersForUsername.Count > 0))
             {

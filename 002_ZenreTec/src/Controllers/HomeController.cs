@@ -51,13 +51,13 @@ namespace ZenreTec.Controllers
                 // Value throws when DateOfAppointment is null, so every appointment returned here
                 // must have a date.
                 DateTime CDT = appointment.DateOfAppointment.Value;
-                // The Z suffix marks UTC, but the value is formatted without conversion. For
-                // example, 14:30 stored in the database is sent as 14:30Z.
+                // Sent without a zone suffix, so the calendar reads it as local time. For
+                // example, 14:30 stored in the database is sent as 14:30.
                 var eventObj = new
                 {
                     id = appointment.AppointmentId,
                     title = appointment.Employee.FName + " at " + appointment.Company.Name,
-                    startDateString = CDT.ToString("yyyy-MM-ddTHH:mm:ssZ"),
+                    startDateString = CDT.ToString("yyyy-MM-ddTHH:mm:ss"),
                     editable = true,
                     url = Url.Action("Details", "Appointment", new { id = appointment.AppointmentId })
                 };

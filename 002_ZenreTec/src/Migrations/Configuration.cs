@@ -20,8 +20,8 @@ namespace ZenreTec.Migrations
         }
 
         /// <summary>
-        /// Seed adds every row with Add, not AddOrUpdate, so each run inserts the full sample set
-        /// again on top of existing rows.
+        /// Seed adds every row with AddOrUpdate, so a later run updates the sample rows it finds
+        /// (by key, and contacts by name) instead of inserting them again.
         /// </summary>
         protected override void Seed(ZenreTec.Models.MyDBContext context)
         {
@@ -132,14 +132,14 @@ namespace ZenreTec.Migrations
             // refer to exist in the database.
             foreach (Company c in companies)
             {
-                context.Companies.Add(c);
+                context.Companies.AddOrUpdate(c);
             }
             context.SaveChanges();
             
             // Contacts follow the companies they point to through CompanyId.
             foreach (Contact c in contacts)
             {
-                context.CustomerContacts.Add(c);
+                context.CustomerContacts.AddOrUpdate(x => new { x.FName, x.LName }, c);
             }
             context.SaveChanges();
             
@@ -147,14 +147,14 @@ namespace ZenreTec.Migrations
             // EmployeeId.
             foreach (Employee e in employees)
             {
-                context.Employees.Add(e);
+                context.Employees.AddOrUpdate(e);
             }
             context.SaveChanges();
             // Appointments come last, since they need both companies and workers. Their
             // AppointmentLines are inserted through the navigation collection in this same save.
             foreach (Appointment a in appointments)
             {
-                context.Appointments.Add(a);
+                context.Appointments.AddOrUpdate(a);
             }
             context.SaveChanges();
 
