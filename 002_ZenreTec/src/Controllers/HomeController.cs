@@ -50,14 +50,14 @@ namespace ZenreTec.Controllers
             {
                 // Value throws when DateOfAppointment is null, so every appointment returned here
                 // must have a date.
-                DateTime CDT = appointment.DateOfAppointment.Value;
+                DateTime dateOfAppointment = appointment.DateOfAppointment.Value;
                 // Sent without a zone suffix, so the calendar reads it as local time. For
                 // example, 14:30 stored in the database is sent as 14:30.
                 var eventObj = new
                 {
                     id = appointment.AppointmentId,
                     title = appointment.Employee.FName + " at " + appointment.Company.Name,
-                    startDateString = CDT.ToString("yyyy-MM-ddTHH:mm:ss"),
+                    startDateString = dateOfAppointment.ToString("yyyy-MM-ddTHH:mm:ss"),
                     editable = true,
                     url = Url.Action("Details", "Appointment", new { id = appointment.AppointmentId })
                 };
@@ -65,8 +65,7 @@ namespace ZenreTec.Controllers
             }
             // AllowGet is needed because the calendar fetches this feed with a GET request;
             // without it MVC refuses to return JSON for GET.
-            JsonResult result = Json(eventList, JsonRequestBehavior.AllowGet);
-            return result;
+            return Json(eventList, JsonRequestBehavior.AllowGet);
         }
     }
 }
