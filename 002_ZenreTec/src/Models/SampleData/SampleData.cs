@@ -198,9 +198,9 @@ using System.Data.Entity;
 
                 // The AddressInfo objects set inside each company are reached through the same
                 // object graph that is added here.
-                foreach (Company GoodRecruitmentCompany in companies)
+                foreach (Company company in companies)
                 {
-                    context.Companies.Add(GoodRecruitmentCompany);
+                    context.Companies.Add(company);
                 }
 
                 // Companies are committed before any contact is added, so the CompanyId values in
